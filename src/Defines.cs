@@ -1,0 +1,13 @@
+namespace Assets.game
+{
+    /// <summary>
+    /// Ids shared across the game.
+    /// </summary>
+    public static class Defines
+    {
+        public static class Tutorial
+        {
+            public const string GameSpeed = "game_speed";
+        }
+    }
+}
