@@ -31,8 +31,8 @@ namespace Assets.game.logic.account.local
             m_spinGoldFeeIndex = AtomStorage.IntValue(m_storage, "sg", settings.m_initialSpinGoldFeeIndex);
             m_spinTicketsFeeIndex = AtomStorage.IntValue(m_storage, "st", settings.m_initialSpinTicketFeeIndex);
             bestScore = AtomStorage.IntValue(m_storage, "best", 0);
-            gold = AtomStorage.IntValue(m_storage, "gold", 9696969);
-            tickets = AtomStorage.IntValue(m_storage, "tickets", 9696969);
+            gold = AtomStorage.IntValue(m_storage, "gold", settings.m_initialGold);
+            tickets = AtomStorage.IntValue(m_storage, "tickets", settings.m_iitialTickets);
             activeLevel = AtomStorage.StringValue(m_storage, "al", settings.m_initialActiveLevel);
             activeKnife = AtomStorage.StringValue(m_storage, "ak", settings.m_initialActiveKnife);
             knives = AtomStorage.StringArrayValue(m_storage, "k", settings.m_initialKnives);
