@@ -86,12 +86,12 @@ namespace Assets.game.logic.ads
 
         public bool IsSkipQuestReady
         {
-            get { return m_adsService.isInterstitialAdAvailable && m_engine.CheckActions(ACTIONS.__CACHE__.REWARDED) && m_engine.CheckActions(ACTIONS.REWARDED.SKIP_QUEST); }
+            get { return m_adsService.isRewardedAdAvailable && m_engine.CheckActions(ACTIONS.__CACHE__.REWARDED) && m_engine.CheckActions(ACTIONS.REWARDED.SKIP_QUEST); }
         }       
 
         public bool IsContinueAfterFailReady
         {
-            get { return m_adsService.isInterstitialAdAvailable && m_engine.CheckActions(ACTIONS.__CACHE__.REWARDED) && m_engine.CheckActions(ACTIONS.REWARDED.CONTINUE_AFTER_FAIL); }
+            get { return m_adsService.isRewardedAdAvailable && m_engine.CheckActions(ACTIONS.__CACHE__.REWARDED) && m_engine.CheckActions(ACTIONS.REWARDED.CONTINUE_AFTER_FAIL); }
         }
 
         public bool IsCollectionRewardedReady
