@@ -188,9 +188,8 @@ namespace Tests
         public void RewardedGameAdGivesAConfiguredEntry()
         {
             Game.Start();
-            var rewards = Enumerable.Range(0, 100).Select(i => ads.GetNextGameRewardedAdsReward()).Distinct().ToArray();
-            Assert.Subset(new HashSet<int> {25, 50, 100}, rewards.ToHashSet());
-            Assert.True(rewards.Length > 1);
+            var rewards = Enumerable.Range(0, 200).Select(i => ads.GetNextGameRewardedAdsReward());
+            Assert.Equal(new[] {25, 50, 100}, rewards.Distinct().OrderBy(r => r));
         }
 
         [Fact]
