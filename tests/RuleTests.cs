@@ -140,5 +140,23 @@ namespace Tests
             ads.CheckBanner();
             Assert.True(ads.IsGameRewardedReady);
         }
+
+        [Fact]
+        public void SkipQuestAndContinueAfterFailUseTheirOwnSlots()
+        {
+            var def = Game.Ads(gameInterstitial: new[] {Interval(10, 1)});
+            def.skipQuestRewarded.actions = new[] {Interval(10, 1)};
+            def.continueAfterFailRewarded.actions = new[] {Interval(10, 1)};
+            Game.Start(adsDef: def);
+            ads.CheckBanner();
+            Assert.Null(ads.ShowContinueAfterFail().error);
+            ads.CheckBanner();
+            Assert.False(ads.IsContinueAfterFailReady);
+            Assert.Null(ads.ShowSkipQuest().error);
+            ads.CheckBanner();
+            Assert.False(ads.IsSkipQuestReady);
+            ads.OnGameStarted();
+            Assert.True(ads.IsGameInterstitialReady);
+        }
     }
 }

@@ -255,6 +255,7 @@ namespace Assets.game.logic.ads
             {
                 if (!IsSkipQuestReady)
                     throw new AdsNotAvailableException("ShowSkipQuest", IsRewardedAdLoading);
+                m_engine.UseActions(ACTIONS.REWARDED.SKIP_QUEST);
                 return m_adsService.ShowRewardedAd();
             });
         }
@@ -265,7 +266,7 @@ namespace Assets.game.logic.ads
             {
                 if (!IsContinueAfterFailReady)
                     throw new AdsNotAvailableException("ShowContinueAfterFail", IsRewardedAdLoading);
-                m_engine.UseActions("game_interstitial");
+                m_engine.UseActions(ACTIONS.REWARDED.CONTINUE_AFTER_FAIL);
                 return m_adsService.ShowRewardedAd();
             });
         }
