@@ -208,11 +208,16 @@ namespace Tests
         [Fact]
         public void TimeBonusWaitsIsGrantedAndAwardsGold()
         {
-            Game.Start();
+            var save = Game.NewSavePath();
+            Game.Start(save);
             var bonus = Locator.Resolve<AdsTimeBonus>();
             Assert.False(bonus.hasBonus.value);
             Assert.InRange(bonus.timeLeft.value, TimeSpan.FromMinutes(4), TimeSpan.FromMinutes(5));
             bonus.GrantFirst();
+            Assert.True(bonus.hasBonus.value);
+            // A restart keeps the granted first bonus.
+            Game.Start(save);
+            bonus = Locator.Resolve<AdsTimeBonus>();
             Assert.True(bonus.hasBonus.value);
             // Fee 100 at 0.5 gives 50, raised to firstAward's minimum of 100.
             Assert.Equal(100, bonus.Take().result.gold);

@@ -26,9 +26,9 @@ namespace Assets.game.logic.adsTimeBonus
             m_def = def;
             m_timer = new TimerAtom(1);
             m_isFirst = AtomStorage.BoolValue(m_storage, "dbf", true);
-            m_lastTime = AtomStorage.DateTimeValue(m_storage, "dbl", default(DateTime));
+            m_lastTime = AtomStorage.DateTimeValue(m_storage, "dbl", DateTime.MaxValue);
             // A fresh install starts the wait from now instead of granting at once.
-            if (m_lastTime.value == default(DateTime))
+            if (m_lastTime.value == DateTime.MaxValue)
                 m_lastTime.value = DateTime.Now;
             // Built before timeLeft is assigned. The lambda reads the property only when
             // evaluated, so it sees the timeLeft atom.
