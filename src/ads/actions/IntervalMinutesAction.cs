@@ -36,7 +36,7 @@ namespace Assets.game.logic.ads.actions
         {
             // With count 3 and value 10, uses at minutes 0, 2 and 4 allow the next use at minute
             // 10.
-            var spendMinutes = (DateTime.Now - GetMinDefeatAdsWatchTime()).TotalMinutes;
+            var spendMinutes = (DateTime.Now - GetOldestWatchTime()).TotalMinutes;
             if (spendMinutes >= m_def.value)
                 return true;
             if (m_log.isDebugEnabled)
@@ -46,20 +46,20 @@ namespace Assets.game.logic.ads.actions
 
         public void OnUse()
         {
-            SetDefeatAdsLastWatchTime(DateTime.Now);
+            SetLastWatchTime(DateTime.Now);
         }
 
         public void OnView()
         {
         }
 
-        private DateTime GetMinDefeatAdsWatchTime()
+        private DateTime GetOldestWatchTime()
         {
             var min = GetMinDateIndex(m_times);
             return min == -1 ? DateTime.MinValue : m_times[min];
         }
 
-        private void SetDefeatAdsLastWatchTime(DateTime dt)
+        private void SetLastWatchTime(DateTime dt)
         {
             // Resize pads with MinValue, which acts as a free slot, or cuts trailing entries if
             // countPerInterval shrank. countPerInterval must be at least 1.
