@@ -15,7 +15,7 @@ namespace Assets.game.logic.ads.actions
         private readonly AdsEngine m_ads;
         private readonly IComp m_comp;
         private int m_offset;
-        private int m_clampedValue;
+        private int m_comparedValue;
 
         public CompareNumberAction(AdsActionDef def, AdsEngine ads)
         {
@@ -46,11 +46,11 @@ namespace Assets.game.logic.ads.actions
         {
             // With afterUse "restart" the offset counts from the last use or view. With 7 losses
             // and offset 5 the compared value is 2.
-            m_clampedValue = GetValue() - m_offset;
-            if (m_comp.IsTrue(m_clampedValue, m_def.value))
+            m_comparedValue = GetValue() - m_offset;
+            if (m_comp.IsTrue(m_comparedValue, m_def.value))
                 return true;
             if (m_log.isDebugEnabled)
-                m_log.DebugFormat("{0} locked by {1}: {2}", caller, m_def.name, m_comp.Stringify(m_clampedValue, m_def.value));
+                m_log.DebugFormat("{0} locked by {1}: {2}", caller, m_def.name, m_comp.Stringify(m_comparedValue, m_def.value));
             return false;
         }
 
