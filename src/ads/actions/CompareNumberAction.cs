@@ -12,15 +12,15 @@ namespace Assets.game.logic.ads.actions
     {
         private static readonly ILog m_log = LogManager.GetLogger("Ads");
         private readonly AdsActionDef m_def;
-        private readonly AdsEngine m_ads;
+        private readonly AdsEngine m_engine;
         private readonly IComp m_comp;
         private int m_offset;
         private int m_comparedValue;
 
-        public CompareNumberAction(AdsActionDef def, AdsEngine ads)
+        public CompareNumberAction(AdsActionDef def, AdsEngine engine)
         {
             m_def = def;
-            m_ads = ads;
+            m_engine = engine;
             // Bad config throws while the engine registers actions, not on the first check.
             if (def.variable == null)
                 throw new ArgumentNullException("variable", "null at " + name);
@@ -77,7 +77,7 @@ namespace Assets.game.logic.ads.actions
 
         private int GetValue()
         {
-            return m_ads.GetVariable(m_def.variable);
+            return m_engine.GetVariable(m_def.variable);
         }
 
         /// <summary>
